@@ -1,0 +1,240 @@
+// Part of the stand-in for the Tizen platform: the components the programs use. A collection view
+// makes one item view per element of its source, after its header.
+using System;
+using System.Collections;
+using System.Collections.Specialized;
+using System.Linq;
+using System.Windows.Input;
+using Tizen.NUI.BaseComponents;
+using Tizen.NUI.Binding;
+
+namespace Tizen.NUI.Components
+{
+    public enum ItemSelectionMode
+    {
+        None,
+        Single,
+        SingleAlways,
+        Multiple,
+    }
+
+    public class SelectionChangedEventArgs : EventArgs
+    {
+    }
+
+    public class ItemsLayouter
+    {
+    }
+
+    public class GridLayouter : ItemsLayouter
+    {
+    }
+
+    public class Control : View
+    {
+        public static readonly BindableProperty CommandProperty = BindableProperty.Create(nameof(Command), typeof(ICommand), typeof(Control));
+
+        public ICommand Command
+        {
+            get => (ICommand)GetValue(CommandProperty);
+            set => SetValue(CommandProperty, value);
+        }
+    }
+
+    public class RecyclerViewItem : Control
+    {
+    }
+
+    public class DefaultTitleItem : RecyclerViewItem
+    {
+        public DefaultTitleItem(string style)
+        {
+            StyleName = style;
+            Add(Label);
+        }
+
+        public TextLabel Label { get; } = new TextLabel();
+
+        public string Text
+        {
+            get => Label.Text;
+            set => Label.Text = value;
+        }
+    }
+
+    public class CollectionView : Control
+    {
+        public static readonly BindableProperty ItemsSourceProperty = BindableProperty.Create(nameof(ItemsSource), typeof(IEnumerable), typeof(CollectionView), null, BindingMode.OneWay, null, (bindable, oldValue, newValue) =>
+        {
+            var view = (CollectionView)bindable;
+            if (oldValue is INotifyCollectionChanged oldCollection)
+            {
+                oldCollection.CollectionChanged -= view.OnCollectionChanged;
+            }
+
+            if (newValue is INotifyCollectionChanged newCollection)
+            {
+                newCollection.CollectionChanged += view.OnCollectionChanged;
+            }
+
+            view.Rebuild();
+        });
+
+        private RecyclerViewItem header;
+        private object selectedItem;
+
+        public event EventHandler<SelectionChangedEventArgs> SelectionChanged;
+
+        public enum Direction
+        {
+            Horizontal,
+            Vertical,
+        }
+
+        public IEnumerable ItemsSource
+        {
+            get => (IEnumerable)GetValue(ItemsSourceProperty);
+            set => SetValue(ItemsSourceProperty, value);
+        }
+
+        public DataTemplate ItemTemplate { get; set; }
+
+        public ItemsLayouter ItemsLayouter { get; set; }
+
+        public Direction ScrollingDirection { get; set; }
+
+        public ItemSelectionMode SelectionMode { get; set; }
+
+        public RecyclerViewItem Header
+        {
+            get => header;
+            set
+            {
+                if (header != null)
+                {
+                    Remove(header);
+                }
+
+                header = value;
+                Add(header);
+            }
+        }
+
+        public object SelectedItem
+        {
+            get => selectedItem;
+            set
+            {
+                if (!Equals(selectedItem, value))
+                {
+                    selectedItem = value;
+                    SelectionChanged?.Invoke(this, new SelectionChangedEventArgs());
+                }
+            }
+        }
+
+        /// <summary>
+        /// Disposes the item views and the header with the view.
+        /// </summary>
+        protected override void Dispose(DisposeTypes type)
+        {
+            if (Disposed)
+            {
+                return;
+            }
+
+            foreach (var child in Children.ToList())
+            {
+                child.Dispose();
+            }
+
+            base.Dispose(type);
+        }
+
+        private void OnCollectionChanged(object sender, NotifyCollectionChangedEventArgs e) => Rebuild();
+
+        /// <summary>
+        /// Disposes the item views and makes one from the template for each element, with the
+        /// element as its binding context.
+        /// </summary>
+        private void Rebuild()
+        {
+            foreach (var child in Children.Where(c => c != header).ToList())
+            {
+                child.Dispose();
+            }
+
+            if (ItemsSource == null || ItemTemplate == null)
+            {
+                return;
+            }
+
+            foreach (var element in ItemsSource.Cast<object>().ToList())
+            {
+                var item = (View)ItemTemplate.CreateContent();
+                item.BindingContext = element;
+                Add(item);
+            }
+        }
+    }
+}
+
+namespace Tizen.NUI
+{
+    public interface IBorderInterface
+    {
+        Window BorderWindow { get; set; }
+
+        void CreateBorderView(View borderView);
+
+        bool CreateBottomBorderView(View bottomView);
+
+        void OnResized(int width, int height);
+    }
+
+    /// <summary>
+    /// A window frame. Its icons' touch handlers act on Up: maximise toggles the window between the
+    /// display size and its size before, close closes it and the program exits, the corner icons
+    /// print that a resize was asked.
+    /// </summary>
+    public class DefaultBorder : IBorderInterface
+    {
+        public Window BorderWindow { get; set; }
+
+        public virtual void CreateBorderView(View borderView)
+        {
+        }
+
+        public virtual bool CreateBottomBorderView(View bottomView) => false;
+
+        public virtual void OnResized(int width, int height)
+        {
+        }
+
+        public void MaximizeBorderWindow() => BorderWindow.ToggleMaximize();
+
+        public void CloseBorderWindow()
+        {
+            BorderWindow.Dispose();
+            Applications.Application.Current.Exit();
+        }
+
+        public bool OnMaximizeIconTouched(object sender, View.TouchEventArgs e) => OnUp(e, MaximizeBorderWindow);
+
+        public bool OnCloseIconTouched(object sender, View.TouchEventArgs e) => OnUp(e, CloseBorderWindow);
+
+        public bool OnLeftBottomCornerIconTouched(object sender, View.TouchEventArgs e) => OnUp(e, () => Console.WriteLine("resize requested from the left bottom corner"));
+
+        public bool OnRightBottomCornerIconTouched(object sender, View.TouchEventArgs e) => OnUp(e, () => Console.WriteLine("resize requested from the right bottom corner"));
+
+        private static bool OnUp(View.TouchEventArgs e, Action action)
+        {
+            if (e.Touch.GetState(0) == PointStateType.Up)
+            {
+                action();
+            }
+
+            return true;
+        }
+    }
+}

@@ -1,0 +1,158 @@
+// Part of the stand-in for the Tizen platform: the application host. Run creates the default
+// window, starts the program, then reads host commands from standard input (see the README).
+using System;
+using System.Linq;
+using System.Text;
+using Tizen.NUI.BaseComponents;
+
+namespace Tizen.NUI
+{
+    public class NUIApplication : Applications.Application
+    {
+        internal const string LightThemeId = "org.tizen.default-light-theme";
+        internal const string DarkThemeId = "org.tizen.default-dark-theme";
+        private readonly Size2D windowSize;
+        private readonly Position2D windowPosition;
+        private readonly IBorderInterface border;
+        private bool exiting;
+
+        public NUIApplication(ThemeOptions option)
+            : this(null, null, option, null)
+        {
+        }
+
+        public NUIApplication(Size2D windowSize, Position2D windowPosition, ThemeOptions option, IBorderInterface borderInterface)
+        {
+            (this.windowSize, this.windowPosition, border) = (windowSize, windowPosition, borderInterface);
+            ThemeManager.PlatformThemeId = option == ThemeOptions.PlatformThemeEnabled ? LightThemeId : null;
+        }
+
+        public enum ThemeOptions
+        {
+            None,
+            PlatformThemeEnabled,
+        }
+
+        public void Run(string[] args)
+        {
+            var window = new Window(windowSize ?? Window.Display, windowPosition ?? new Position2D(0, 0));
+            if (border != null)
+            {
+                AttachBorder(window);
+            }
+
+            OnCreate();
+            OnResume();
+            string line;
+            while (!exiting && (line = Console.ReadLine()) != null && line.Trim() != "exit")
+            {
+                Execute(line.Trim());
+            }
+
+            OnPause();
+            OnTerminate();
+        }
+
+        /// <summary>
+        /// Ends the command loop after the current command.
+        /// </summary>
+        public override void Exit() => exiting = true;
+
+        protected virtual void OnCreate()
+        {
+        }
+
+        protected virtual void OnResume()
+        {
+        }
+
+        protected virtual void OnPause()
+        {
+        }
+
+        protected virtual void OnTerminate()
+        {
+        }
+
+        private void AttachBorder(Window window)
+        {
+            var frame = new View();
+            var bottom = new View();
+            frame.Add(bottom);
+            window.Add(frame);
+            window.Border = border;
+            border.BorderWindow = window;
+            border.CreateBorderView(frame);
+            border.CreateBottomBorderView(bottom);
+        }
+
+        private void Execute(string line)
+        {
+            var words = line.Split(' ', 2, StringSplitOptions.RemoveEmptyEntries);
+            if (words.Length == 0)
+            {
+                return;
+            }
+
+            switch (words[0])
+            {
+                case "dump":
+                    Dump();
+                    return;
+            }
+
+            Console.WriteLine("error: unknown or incomplete command: " + line);
+        }
+
+        /// <summary>
+        /// Prints every open window and its view tree, one line a view.
+        /// </summary>
+        private static void Dump()
+        {
+            foreach (var window in Window.Open.ToList())
+            {
+                Console.WriteLine($"window {window.WindowSize.Width} x {window.WindowSize.Height} at {window.WindowPosition.X}, {window.WindowPosition.Y} {window.GetCurrentOrientation()}{(window.IsTransparent ? " transparent" : string.Empty)}");
+                foreach (var view in window.GetDefaultLayer().Tree().Skip(1))
+                {
+                    var depth = 0;
+                    for (var parent = view.Parent; parent != null; parent = parent.Parent)
+                    {
+                        depth++;
+                    }
+
+                    Console.WriteLine(new string(' ', depth * 2) + Describe(view));
+                }
+            }
+        }
+
+        private static string Describe(View view)
+        {
+            var text = new StringBuilder("#" + view.Id + " " + view.GetType().Name);
+            void Show(string name, object value)
+            {
+                if (value != null)
+                {
+                    text.Append(' ').Append(name).Append('=').Append(value);
+                }
+            }
+
+            Show("Name", view.Name);
+            Show("StyleName", view.StyleName);
+            Show("Text", Text(view) == null ? null : "\"" + Text(view) + "\"");
+            Show("ResourceUrl", (view as ImageView)?.ResourceUrl);
+            Show("Size", view.Size2D);
+            Show("PositionY", view.IsPositionSet ? (object)view.PositionY : null);
+            Show("Opacity", view.Opacity != 1 ? (object)view.Opacity : null);
+            Show("hidden", view.IsHidden ? "true" : null);
+            Show("IsEnabled", view.IsEnabled ? null : "false");
+            Show("BackgroundColor", view.BackgroundColor);
+            Show("TextColor", (view as TextLabel)?.TextColor);
+            Show("Background", view.Background?.Describe());
+            Show("BoxShadow", view.BoxShadow?.Color);
+            Show("AccessibilityName", view.AccessibilityName());
+            return text.ToString();
+        }
+
+        private static string Text(View view) => (view as TextLabel)?.Text;
+    }
+}
