@@ -115,6 +115,23 @@ namespace Tests
         }
 
         /// <summary>
+        /// A copy of the program's output folder, to run with other resources.
+        /// </summary>
+        public static string CopyProgram(string program)
+        {
+            var source = Path.GetDirectoryName(program);
+            var copy = Directory.CreateTempSubdirectory("program").FullName;
+            foreach (var file in Directory.GetFiles(source, "*", SearchOption.AllDirectories))
+            {
+                var target = Path.Combine(copy, Path.GetRelativePath(source, file));
+                Directory.CreateDirectory(Path.GetDirectoryName(target));
+                File.Copy(file, target);
+            }
+
+            return Path.Combine(copy, Path.GetFileName(program));
+        }
+
+        /// <summary>
         /// The output after the last line that contains the marker.
         /// </summary>
         public static string After(string output, string marker) => output.Substring(output.LastIndexOf(marker, StringComparison.Ordinal));

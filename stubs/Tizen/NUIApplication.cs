@@ -1,20 +1,36 @@
 // Part of the stand-in for the Tizen platform: the application host. Run creates the default
 // window, starts the program, then reads host commands from standard input (see the README).
 using System;
+using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Text;
+using Tizen.Applications;
 using Tizen.NUI.BaseComponents;
+using Tizen.NUI.Components;
 
 namespace Tizen.NUI
 {
-    public class NUIApplication : Applications.Application
+    public class NUIApplication : Application
     {
         internal const string LightThemeId = "org.tizen.default-light-theme";
         internal const string DarkThemeId = "org.tizen.default-dark-theme";
+
+        private static readonly Dictionary<string, Window.WindowOrientation> Orientations = new Dictionary<string, Window.WindowOrientation>
+        {
+            ["portrait"] = Window.WindowOrientation.Portrait,
+            ["landscape"] = Window.WindowOrientation.Landscape,
+            ["portrait-inverse"] = Window.WindowOrientation.PortraitInverse,
+            ["landscape-inverse"] = Window.WindowOrientation.LandscapeInverse,
+        };
+
         private readonly Size2D windowSize;
         private readonly Position2D windowPosition;
         private readonly IBorderInterface border;
         private bool exiting;
+
+        // Touch time in milliseconds, as Touch.GetTime() reports it.
+        private uint time;
 
         public NUIApplication(ThemeOptions option)
             : this(null, null, option, null)
@@ -94,14 +110,103 @@ namespace Tizen.NUI
                 return;
             }
 
+            var argument = words.Length > 1 ? words[1].Trim() : null;
             switch (words[0])
             {
                 case "dump":
                     Dump();
                     return;
+                case "pause":
+                    OnPause();
+                    return;
+                case "resume":
+                    OnResume();
+                    return;
+                case "key" when argument != null:
+                    Window.Instance.RaiseKey(argument);
+                    return;
+                case "touch" when Find(argument) is View target:
+                    Touch(target, 100);
+                    return;
+                case "longpress" when Find(argument) is View target:
+                    Touch(target, 1000);
+                    return;
+                case "activate" when Find(argument) is View target:
+                    target.RaiseAccessibilityActivated();
+                    return;
+                case "rotate" when Orientations.TryGetValue(argument ?? string.Empty, out var orientation):
+                    Window.Rotate(orientation);
+                    return;
+                case "theme" when argument == "light" || argument == "dark":
+                    ThemeManager.ChangePlatformTheme(argument == "light" ? LightThemeId : DarkThemeId);
+                    return;
+                case "install" when File.Exists(Path.Combine(argument ?? string.Empty, Package.Manifest)):
+                    PackageManager.Install(argument);
+                    return;
+                case "uninstall" when argument != null && Directory.Exists(Path.Combine(Package.Root, argument)):
+                    PackageManager.Uninstall(argument);
+                    return;
             }
 
             Console.WriteLine("error: unknown or incomplete command: " + line);
+        }
+
+        /// <summary>
+        /// The view with that "#id", else the first, newest window first and in tree order, whose
+        /// text, name, accessibility name or image file name is the target.
+        /// </summary>
+        private static View Find(string target)
+        {
+            for (int i = Window.Open.Count - 1; target != null && i >= 0; i--)
+            {
+                foreach (var view in Window.Open[i].GetDefaultLayer().Tree())
+                {
+                    if ("#" + view.Id == target || view.Name == target || Text(view) == target || view.AccessibilityName() == target ||
+                        (view is ImageView image && image.ResourceUrl != null && Path.GetFileName(image.ResourceUrl) == target))
+                    {
+                        return view;
+                    }
+                }
+            }
+
+            return null;
+        }
+
+        /// <summary>
+        /// Down, then Up after the duration.
+        /// </summary>
+        private void Touch(View target, uint duration)
+        {
+            Dispatch(target, PointStateType.Down);
+            time += duration;
+            Dispatch(target, PointStateType.Up);
+            time += 1000;
+        }
+
+        /// <summary>
+        /// The touch goes to the target's handlers, then to its parents' until one returns true;
+        /// an item of a collection view becomes its selected item.
+        /// </summary>
+        private void Dispatch(View target, PointStateType state)
+        {
+            var touch = new View.TouchEventArgs(new Touch(state, time));
+            for (var view = target; view != null; view = view.Parent)
+            {
+                if (view.RaiseTouch(touch))
+                {
+                    return;
+                }
+
+                if (view is RecyclerViewItem item && item.Parent is CollectionView list && item != list.Header)
+                {
+                    if (state == PointStateType.Up)
+                    {
+                        list.SelectedItem = item.BindingContext;
+                    }
+
+                    return;
+                }
+            }
         }
 
         /// <summary>
