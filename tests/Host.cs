@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using Microsoft.Data.Sqlite;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -50,6 +51,8 @@ namespace Tests
         public static string Root { get; } = new DirectoryInfo(AppContext.BaseDirectory).Parent.Parent.Parent.Parent.FullName;
 
         public static string Apps { get; } = Program("001_Apps", "Apps");
+
+        public static string Tray { get; } = Program("002_TrayApplication", "TrayApplication");
 
         /// <summary>
         /// A 1920 x 1080 device: six displayable apps with an icon (Ebony's of one colour, Fern's
@@ -112,6 +115,34 @@ namespace Tests
             process.StandardInput.Close();
             Assert.True(process.WaitForExit(60000), "the program did not end");
             return output.Result + error.Result;
+        }
+
+        /// <summary>
+        /// The tray's score database in the device folder.
+        /// </summary>
+        public static SqliteConnection Database(string device)
+        {
+            var connection = new SqliteConnection("Pooling=False;Data Source=" + Path.Combine(device, "apps_rw", "TrayApplication", "data", "database.db"));
+            connection.Open();
+            return connection;
+        }
+
+        /// <summary>
+        /// The scores in the order they were added, as "name=score" (app ids without "org.test.").
+        /// </summary>
+        public static string Scores(string device)
+        {
+            using var connection = Database(device);
+            using var command = connection.CreateCommand();
+            command.CommandText = "SELECT NAME, SCORE FROM APP_INFO ORDER BY rowid;";
+            using var reader = command.ExecuteReader();
+            var rows = new List<string>();
+            while (reader.Read())
+            {
+                rows.Add(reader.GetString(0).Replace("org.test.", string.Empty) + "=" + Math.Round(reader.GetDouble(1), 2));
+            }
+
+            return string.Join(" ", rows);
         }
 
         /// <summary>

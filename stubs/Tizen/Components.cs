@@ -2,6 +2,7 @@
 // makes one item view per element of its source, after its header.
 using System;
 using System.Collections;
+using System.Collections.Generic;
 using System.Collections.Specialized;
 using System.Linq;
 using System.Windows.Input;
@@ -38,6 +39,110 @@ namespace Tizen.NUI.Components
         {
             get => (ICommand)GetValue(CommandProperty);
             set => SetValue(CommandProperty, value);
+        }
+    }
+
+    public class ClickedEventArgs : EventArgs
+    {
+    }
+
+    public class ButtonStyle
+    {
+        public ImageViewStyle Icon { get; set; }
+
+        public bool? IsEnabled { get; set; }
+
+        public bool? IsSelectable { get; set; }
+    }
+
+    /// <summary>
+    /// A touch that ends on an enabled button clicks it: Clicked, then its Command.
+    /// </summary>
+    public class Button : Control
+    {
+        private ImageView icon;
+
+        public Button()
+        {
+        }
+
+        public Button(string style)
+        {
+            StyleName = style;
+        }
+
+        public Button(ButtonStyle buttonStyle)
+        {
+            Icon.MaximumSize = buttonStyle.Icon?.MaximumSize;
+            IsEnabled = buttonStyle.IsEnabled ?? true;
+            IsSelectable = buttonStyle.IsSelectable ?? false;
+        }
+
+        public event EventHandler<ClickedEventArgs> Clicked;
+
+        /// <summary>
+        /// The button's image, a child view made when first asked for.
+        /// </summary>
+        public ImageView Icon
+        {
+            get
+            {
+                if (icon == null)
+                {
+                    icon = new ImageView();
+                    Add(icon);
+                }
+
+                return icon;
+            }
+        }
+
+        public string Text { get; set; }
+
+        public bool IsSelectable { get; set; }
+
+        internal void Click()
+        {
+            Clicked?.Invoke(this, new ClickedEventArgs());
+            Command?.Execute(null);
+        }
+    }
+
+    /// <summary>
+    /// Shows its title and message as text labels, then its actions.
+    /// </summary>
+    public class AlertDialog : Control
+    {
+        private readonly TextLabel title = new TextLabel();
+        private readonly TextLabel message = new TextLabel();
+
+        public AlertDialog()
+        {
+            Add(title);
+            Add(message);
+        }
+
+        public string Title
+        {
+            get => title.Text;
+            set => title.Text = value;
+        }
+
+        public string Message
+        {
+            get => message.Text;
+            set => message.Text = value;
+        }
+
+        public IEnumerable<View> Actions
+        {
+            set
+            {
+                foreach (var action in value)
+                {
+                    Add(action);
+                }
+            }
         }
     }
 

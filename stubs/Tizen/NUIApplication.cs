@@ -59,10 +59,12 @@ namespace Tizen.NUI
 
             OnCreate();
             OnResume();
+            Animation.FinishPlayed();
             string line;
             while (!exiting && (line = Console.ReadLine()) != null && line.Trim() != "exit")
             {
                 Execute(line.Trim());
+                Animation.FinishPlayed();
             }
 
             OnPause();
@@ -185,7 +187,8 @@ namespace Tizen.NUI
 
         /// <summary>
         /// The touch goes to the target's handlers, then to its parents' until one returns true;
-        /// an item of a collection view becomes its selected item.
+        /// a button takes it, clicked on Up when enabled, and an item of a collection view becomes
+        /// its selected item.
         /// </summary>
         private void Dispatch(View target, PointStateType state)
         {
@@ -194,6 +197,16 @@ namespace Tizen.NUI
             {
                 if (view.RaiseTouch(touch))
                 {
+                    return;
+                }
+
+                if (view is Button button)
+                {
+                    if (state == PointStateType.Up && button.IsEnabled)
+                    {
+                        button.Click();
+                    }
+
                     return;
                 }
 
@@ -258,6 +271,6 @@ namespace Tizen.NUI
             return text.ToString();
         }
 
-        private static string Text(View view) => (view as TextLabel)?.Text;
+        private static string Text(View view) => (view as TextLabel)?.Text ?? (view as Button)?.Text;
     }
 }

@@ -312,6 +312,11 @@ namespace Tizen.NUI.BaseComponents
         }
     }
 
+    public class ImageViewStyle
+    {
+        public Size2D MaximumSize { get; set; }
+    }
+
     public class TextLabel : View
     {
         public static readonly BindableProperty TextProperty = BindableProperty.Create(nameof(Text), typeof(string), typeof(TextLabel));
