@@ -163,9 +163,9 @@ namespace Tests
         }
 
         /// <summary>
-        /// The output after the last line that contains the marker.
+        /// The output from the marker's last occurrence on (all of it without one).
         /// </summary>
-        public static string After(string output, string marker) => output.Substring(output.LastIndexOf(marker, StringComparison.Ordinal));
+        public static string After(string output, string marker) => output.Substring(Math.Max(0, output.LastIndexOf(marker, StringComparison.Ordinal)));
 
         private static string Program(string folder, string name) =>
             Path.Combine(Root, folder, "bin", new DirectoryInfo(AppContext.BaseDirectory).Parent.Name, "net10.0", name + ".dll");

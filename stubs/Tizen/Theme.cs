@@ -124,7 +124,7 @@ namespace Tizen.NUI
         internal static void ChangePlatformTheme(string platformThemeId)
         {
             PlatformThemeId = platformThemeId;
-            ThemeChanged?.Invoke(null, new ThemeChangedEventArgs(current?.Id, platformThemeId, true));
+            ThemeChanged?.Invoke(null, new ThemeChangedEventArgs(platformThemeId, platformThemeId, true));
         }
     }
 }
