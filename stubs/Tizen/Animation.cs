@@ -15,12 +15,9 @@ namespace Tizen.NUI
 
         public Animation(int durationMilliSeconds)
         {
-            Duration = durationMilliSeconds;
         }
 
         public event EventHandler Finished;
-
-        public int Duration { get; }
 
         public void AnimateTo(View target, string property, object destinationValue) => targets.Add((target, property, destinationValue));
 

@@ -184,9 +184,7 @@ namespace Tizen.Applications
     public enum PackageEventState
     {
         Started,
-        Processing,
         Completed,
-        Failed,
     }
 
     public class PackageManagerEventArgs : EventArgs

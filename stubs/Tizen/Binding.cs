@@ -9,18 +9,14 @@ namespace Tizen.NUI.Binding
 {
     public enum BindingMode
     {
-        Default,
         TwoWay,
         OneWay,
-        OneWayToSource,
-        OneTime,
     }
 
     public class BindableProperty
     {
-        private BindableProperty(string propertyName, object defaultValue, BindingPropertyChangedDelegate propertyChanged, CreateDefaultValueDelegate defaultValueCreator)
+        private BindableProperty(object defaultValue, BindingPropertyChangedDelegate propertyChanged, CreateDefaultValueDelegate defaultValueCreator)
         {
-            PropertyName = propertyName;
             DefaultValue = defaultValue;
             PropertyChanged = propertyChanged;
             DefaultValueCreator = defaultValueCreator;
@@ -30,8 +26,6 @@ namespace Tizen.NUI.Binding
 
         public delegate object CreateDefaultValueDelegate(BindableObject bindable);
 
-        public string PropertyName { get; }
-
         internal object DefaultValue { get; }
 
         internal BindingPropertyChangedDelegate PropertyChanged { get; }
@@ -40,7 +34,7 @@ namespace Tizen.NUI.Binding
 
         public static BindableProperty Create(string propertyName, Type returnType, Type declaringType, object defaultValue = null, BindingMode defaultBindingMode = BindingMode.OneWay, Delegate validateValue = null, BindingPropertyChangedDelegate propertyChanged = null, Delegate propertyChanging = null, Delegate coerceValue = null, CreateDefaultValueDelegate defaultValueCreator = null)
         {
-            return new BindableProperty(propertyName, defaultValue, propertyChanged, defaultValueCreator);
+            return new BindableProperty(defaultValue, propertyChanged, defaultValueCreator);
         }
     }
 

@@ -13,10 +13,7 @@ namespace Tizen.NUI.Components
 {
     public enum ItemSelectionMode
     {
-        None,
         Single,
-        SingleAlways,
-        Multiple,
     }
 
     public class SelectionChangedEventArgs : EventArgs
@@ -35,11 +32,7 @@ namespace Tizen.NUI.Components
     {
         public static readonly BindableProperty CommandProperty = BindableProperty.Create(nameof(Command), typeof(ICommand), typeof(Control));
 
-        public ICommand Command
-        {
-            get => (ICommand)GetValue(CommandProperty);
-            set => SetValue(CommandProperty, value);
-        }
+        internal ICommand Command => (ICommand)GetValue(CommandProperty);
     }
 
     public class ClickedEventArgs : EventArgs
@@ -192,15 +185,10 @@ namespace Tizen.NUI.Components
 
         public enum Direction
         {
-            Horizontal,
             Vertical,
         }
 
-        public IEnumerable ItemsSource
-        {
-            get => (IEnumerable)GetValue(ItemsSourceProperty);
-            set => SetValue(ItemsSourceProperty, value);
-        }
+        internal IEnumerable ItemsSource => (IEnumerable)GetValue(ItemsSourceProperty);
 
         public DataTemplate ItemTemplate { get; set; }
 

@@ -42,9 +42,9 @@ namespace Tizen.NUI
             Y = y;
         }
 
-        public float X { get; }
+        internal float X { get; }
 
-        public float Y { get; }
+        internal float Y { get; }
     }
 
     public class Vector4
@@ -54,13 +54,13 @@ namespace Tizen.NUI
             (X, Y, Z, W) = (x, y, z, w);
         }
 
-        public float X { get; }
+        internal float X { get; }
 
-        public float Y { get; }
+        internal float Y { get; }
 
-        public float Z { get; }
+        internal float Z { get; }
 
-        public float W { get; }
+        internal float W { get; }
     }
 
     public class Color
@@ -72,13 +72,13 @@ namespace Tizen.NUI
             (R, G, B, A) = (r, g, b, a);
         }
 
-        public float R { get; }
+        internal float R { get; }
 
-        public float G { get; }
+        internal float G { get; }
 
-        public float B { get; }
+        internal float B { get; }
 
-        public float A { get; }
+        internal float A { get; }
 
         /// <summary>
         /// Reads "#RRGGBB" or "#RRGGBBAA".
@@ -100,13 +100,13 @@ namespace Tizen.NUI
             (Start, End, Top, Bottom) = (start, end, top, bottom);
         }
 
-        public ushort Start { get; }
+        internal ushort Start { get; }
 
-        public ushort End { get; }
+        internal ushort End { get; }
 
-        public ushort Top { get; }
+        internal ushort Top { get; }
 
-        public ushort Bottom { get; }
+        internal ushort Bottom { get; }
     }
 
     public class Shadow
@@ -116,13 +116,13 @@ namespace Tizen.NUI
             (BlurRadius, Color, Offset, Extents) = (blurRadius, color, offset, extents);
         }
 
-        public float BlurRadius { get; }
+        internal float BlurRadius { get; }
 
-        public Color Color { get; }
+        internal Color Color { get; }
 
-        public Vector2 Offset { get; }
+        internal Vector2 Offset { get; }
 
-        public Vector2 Extents { get; }
+        internal Vector2 Extents { get; }
     }
 
     /// <summary>
@@ -191,8 +191,6 @@ namespace Tizen.NUI
     public enum GradientVisualSpreadMethodType
     {
         Pad,
-        Reflect,
-        Repeat,
     }
 
     public abstract class VisualMap : IDisposable

@@ -40,7 +40,7 @@ namespace Tizen.NUI
             }
         }
 
-        public string Id { get; }
+        internal string Id { get; }
 
         /// <summary>
         /// Sets the values of the view's style, when this theme has it.

@@ -18,33 +18,27 @@ namespace Tizen.NUI
     {
         Down,
         Up,
-        Motion,
     }
 
     public enum HorizontalAlignment
     {
-        Begin,
         Center,
-        End,
     }
 
     public enum VerticalAlignment
     {
         Top,
         Center,
-        Bottom,
     }
 
     public enum VisualTransformPolicyType
     {
         Relative,
-        Absolute,
     }
 
     public static class LayoutParamPolicies
     {
         public const int MatchParent = -1;
-        public const int WrapContent = -2;
     }
 
     /// <summary>
@@ -92,10 +86,7 @@ namespace Tizen.NUI
     {
         public enum Alignment
         {
-            Start,
-            Center,
             End,
-            Fill,
         }
 
         public static void SetRightTarget(View view, View reference) => view.LayoutParameters["RightTarget"] = reference;
@@ -119,9 +110,6 @@ namespace Tizen.NUI.BaseComponents
     public enum AccessibilityReadingInfoTypes
     {
         Name = 1,
-        Role = 2,
-        Description = 4,
-        State = 8,
     }
 
     public class GetNameEventArgs : EventArgs
