@@ -230,16 +230,19 @@ namespace Tizen.NUI
             foreach (var window in Window.Open.ToList())
             {
                 Console.WriteLine($"window {window.WindowSize.Width} x {window.WindowSize.Height} at {window.WindowPosition.X}, {window.WindowPosition.Y} {window.GetCurrentOrientation()}{(window.IsTransparent ? " transparent" : string.Empty)}");
-                foreach (var view in window.GetDefaultLayer().Tree().Skip(1))
+                foreach (var view in window.GetDefaultLayer().Children)
                 {
-                    var depth = 0;
-                    for (var parent = view.Parent; parent != null; parent = parent.Parent)
-                    {
-                        depth++;
-                    }
-
-                    Console.WriteLine(new string(' ', depth * 2) + Describe(view));
+                    Dump(view, 1);
                 }
+            }
+        }
+
+        private static void Dump(View view, int depth)
+        {
+            Console.WriteLine(new string(' ', depth * 2) + Describe(view));
+            foreach (var child in view.Children)
+            {
+                Dump(child, depth + 1);
             }
         }
 
