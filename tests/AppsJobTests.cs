@@ -1,3 +1,4 @@
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
@@ -46,6 +47,16 @@ namespace Tests
             Assert.All(cells, c => Assert.EndsWith("/org.test." + c.Label.ToLowerInvariant() + "/icon.tga", c.Icon));
             Assert.Equal(new[] { "Gradient", "Gradient", "Gradient", "Gradient", "Image", "Image" }, cells.Select(c => c.Visual));
             Assert.Equal(2, Regex.Matches(output, @"Background=Image\(\S+/res/images/default_gradient.png\)").Count);
+        }
+
+        [Fact]
+        public void A2_TheGridIsRebuiltWithoutPausingOnEachApp()
+        {
+            var device = Host.MakeDevice();
+            var watch = Stopwatch.StartNew();
+            Host.Run(Host.Apps, device, Enumerable.Repeat("install " + Path.Combine(device, "spare", "org.test.coral"), 10).ToArray());
+
+            Assert.InRange(watch.ElapsedMilliseconds, 0, 4000);
         }
 
         [Fact]

@@ -1,3 +1,4 @@
+using System.Diagnostics;
 using System.Linq;
 using System.Text.RegularExpressions;
 using Xunit;
@@ -127,6 +128,15 @@ namespace Tests
             Assert.Equal(new[] { "Amber", "Blue", "Cyan", "Apps" }, Row(dumps[1]));
             Assert.StartsWith("1920 x 313 at 0, 767 Landscape transparent\n  #2 MainView Name=MainView Size=1920x313", dumps[2]);
             Assert.Equal(new[] { "Amber", "Blue", "Cyan", "Denim", "Ebony", "Apps" }, Row(dumps[2]));
+        }
+
+        [Fact]
+        public void T9_TheRowIsRebuiltWithoutPausingOnEachApp()
+        {
+            var watch = Stopwatch.StartNew();
+            Host.Run(Host.Tray, Host.MakeDevice(), Enumerable.Repeat("rotate landscape", 10).ToArray());
+
+            Assert.InRange(watch.ElapsedMilliseconds, 0, 4000);
         }
 
         [Fact]

@@ -4,7 +4,6 @@ using System.Collections.ObjectModel;
 using Apps.Models;
 using Tizen;
 using Tizen.Applications;
-using System.Threading;
 
 namespace Apps.ViewModels
 {
@@ -46,7 +45,6 @@ namespace Apps.ViewModels
                 var nativeAppModel = new AppInfoModel(item.Label, item.ApplicationId, item.IconPath);
                 // Each Add raises CollectionChanged, so a bound view fills in one item at a time.
                 Add(nativeAppModel);
-                Thread.Sleep(100);
                 Log.Info("AppsApplication", "App name is " + item.Label);
                 Log.Info("AppsApplication", "Application ID is " + item.ApplicationId);
             }

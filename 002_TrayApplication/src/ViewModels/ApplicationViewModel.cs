@@ -69,7 +69,6 @@ namespace TrayApplication.ViewModels
         private void AddAppsApplication()
         {
             AppInfoModel apps = new AppInfoModel("Apps", AppsId, Resources.GetCurrentThemePath() + "apps.png");
-            System.Threading.Thread.Sleep(100);
             appInfoModelDictionary.Add(AppsId, apps);
         }
 
@@ -92,7 +91,6 @@ namespace TrayApplication.ViewModels
                 {
                     CreateAppInfoModel(app.Key);
                 }
-                System.Threading.Thread.Sleep(100);
                 buttonsInfo.Add(appInfoModelDictionary[app.Key]);
             }
             // The Apps entry is always appended last. UpdateTheme depends on this position.
