@@ -31,7 +31,7 @@ namespace Tizen.NUI
     /// <summary>
     /// Decoded pixels, four bytes each: red, green, blue, alpha.
     /// </summary>
-    public class PixelBuffer
+    public class PixelBuffer : IDisposable
     {
         internal PixelBuffer(byte[] rgba)
         {
@@ -39,6 +39,13 @@ namespace Tizen.NUI
         }
 
         internal byte[] Rgba { get; }
+
+        /// <summary>
+        /// Nothing native to release here.
+        /// </summary>
+        public void Dispose()
+        {
+        }
     }
 
     /// <summary>

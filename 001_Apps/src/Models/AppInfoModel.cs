@@ -53,7 +53,7 @@ namespace Apps.Models
         public async void SetExtractedBackground(string path)
         {
             Log.Debug("AppsApplication", $"Path for the color image thumbnail" + path);
-            var extractedImage = ImageLoader.LoadImageFromFile(path);
+            using var extractedImage = ImageLoader.LoadImageFromFile(path);
             Palette extractedColor;
             try
             {
