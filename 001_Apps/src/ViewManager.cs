@@ -97,9 +97,9 @@ namespace Apps
 
         private void OnUninstallProgressChanged(object sender, PackageManagerEventArgs e)
         {
-            if (e.Progress == 0)
+            if (e.State == PackageEventState.Completed)
             {
-                // Removes the package on the first progress report without querying again; each
+                // Removes the package once the uninstall has completed, without querying again; each
                 // uninstall chains another lazy filter on the cached list.
                 appList = appList.Where(a => a.PackageId != e.PackageId);
                 appViewModel.CreateData(appList);
