@@ -20,7 +20,7 @@ namespace TrayApplication.Common
             // First guess from the window size. The reported orientation below may then swap it.
             IsPortrait = width < height;
             orientation = Tizen.NUI.Window.Instance.GetCurrentOrientation();
-            if (orientation == WindowOrientation.Portrait || orientation == WindowOrientation.PortraitInverse && !IsPortrait)
+            if (orientation == WindowOrientation.Portrait || orientation == WindowOrientation.PortraitInverse)
             {
                 if (!IsPortrait)
                 {
