@@ -103,10 +103,12 @@ namespace TrayApplication.Views
 
         private void HideAnimation()
         {
+            // The previous animation is stopped and disposed before a new one replaces the field.
+            animation?.Stop();
+            animation?.Dispose();
+
             // Animation invisible before view hide
             animation = new Animation(500);
-            // A new animation replaces the field each time, so the previous one is not stopped or
-            // disposed here.
             animation.Play();
             // The view slides down by 313 sp over 500 ms and is hidden only when the animation
             // finishes.
@@ -226,6 +228,10 @@ namespace TrayApplication.Views
         /// </summary>
         public void ShowView()
         {
+            // A hide still running is stopped and disposed first, so it cannot hide the view again
+            // when it finishes.
+            animation?.Stop();
+            animation?.Dispose();
             Show();
 
             // Animation visible after view show
