@@ -81,7 +81,7 @@ namespace Tests
             var output = Host.Run(Host.Tray, device, "longpress Cyan", "touch cross.png", "dump", "touch " + button, "dump");
             var dumps = output.Split("window ");
 
-            Assert.StartsWith("835 x 288 at 470, 380 Landscape transparent\n  #", dumps[2]);
+            Assert.StartsWith("835 x 288 at 542, 396 Landscape transparent\n  #", dumps[2]);
             Assert.Matches(
                 @"AlertDialog StyleName=AlertDialogBackground Size=691x256 BackgroundColor=#FAFAFAFF\s+#\d+ TextLabel Text=""Delete App from the Tray""\s+#\d+ TextLabel Text=""Do you want to delete this app from the Tray\? App won't be uninstalled from your device""\s+#\d+ Button StyleName=CancelButton Text=""Cancel""\s+#\d+ Button Text=""Delete""",
                 dumps[2]);

@@ -328,9 +328,9 @@ namespace TrayApplication.Views
 
             removePopupHeight = 256.SpToPx();
             // The window is 144 sp wider and 32 sp taller than the dialog and is shifted left and
-            // up by the same amounts so the dialog stays centred.
-            int x = (DeviceInfo.DisplayWidth - removePopupWidth) / 2 - 144.SpToPx();
-            int y = (DeviceInfo.DisplayHeight - removePopupHeight) / 2 - 32.SpToPx();
+            // up by half those amounts so the window and the dialog stay centred.
+            int x = (DeviceInfo.DisplayWidth - removePopupWidth) / 2 - 144.SpToPx() / 2;
+            int y = (DeviceInfo.DisplayHeight - removePopupHeight) / 2 - 32.SpToPx() / 2;
 
             this.removePopupWindow.WindowPosition = new Position2D(x, y);
             this.removePopupWindow.WindowSize = new Size2D(removePopupWidth + 144.SpToPx(), removePopupHeight + 32.SpToPx());
