@@ -202,18 +202,17 @@ namespace TrayApplication.Views
 
                 if (applicationsView != null)
                 {
+                    // Each child view is detached before it is disposed and the field cleared.
+                    this.Remove(applicationsView);
                     applicationsView.DeleteView();
                     applicationsView = null;
-                    // The field is set to null before Remove, so Remove is passed null rather than
-                    // the child view.
-                    this.Remove(applicationsView);
                 }
 
                 if (quickAccessView != null)
                 {
+                    this.Remove(quickAccessView);
                     quickAccessView.DeleteView();
                     quickAccessView = null;
-                    this.Remove(quickAccessView);
                 }
 
                 Window.Instance.GetDefaultLayer().Remove(this);
