@@ -193,6 +193,7 @@ namespace TrayApplication.Views
             {
                 //Called by User
                 //Release your own managed resources here.
+                ThemeManager.ThemeChanged -= OnThemeUpdated;
                 if (animation != null)
                 {
                     animation.Stop();
