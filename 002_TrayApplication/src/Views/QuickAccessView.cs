@@ -115,8 +115,9 @@ namespace TrayApplication.Views
         {
             foreach (var button in this.defaultButtons)
             {
-                // Old buttons are detached but not disposed here.
+                // Old buttons are detached, then disposed.
                 this.Remove(button);
+                button.Dispose();
             }
 
             this.defaultButtons.Clear();
