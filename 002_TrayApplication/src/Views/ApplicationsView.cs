@@ -289,17 +289,18 @@ namespace TrayApplication.Views
 
         private void AddDeleteOption()
         {
-            // Stops one short of the count, leaving the last icon without a cross button. A new
-            // RemoveClicked handler is attached on every entry into remove mode and none is
-            // detached on exit.
+            // Stops one short of the count, leaving the last icon without a cross button. The
+            // RemoveClicked handler attached here is detached again on exit from remove mode.
             for (int i = 0; i < this.currentAppsCount - 1; i++)
             {
                 this.appIcons[i].AddCrossButton();
-                this.appIcons[i].RemoveClicked += (object sender, EventArgs e) =>
-                {
-                    AddConfirmationPopup(sender);
-                };
+                this.appIcons[i].RemoveClicked += OnRemoveClicked;
             }
+        }
+
+        private void OnRemoveClicked(object sender, EventArgs e)
+        {
+            AddConfirmationPopup(sender);
         }
 
         private void RemoveDeleteOption()
@@ -307,6 +308,7 @@ namespace TrayApplication.Views
             for (int i = 0; i < this.currentAppsCount - 1; i++)
             {
                 this.appIcons[i].RemoveCrossButton();
+                this.appIcons[i].RemoveClicked -= OnRemoveClicked;
             }
         }
 
