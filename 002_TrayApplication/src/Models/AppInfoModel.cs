@@ -147,7 +147,7 @@ namespace TrayApplication.Models
         public async void SetExtractedBackground(string path)
         {
             Log.Debug("Tray_Application", "Path for the color image thumbnail" + path);
-            var pixelBuffer = ImageLoader.LoadImageFromFile(path);
+            using var pixelBuffer = ImageLoader.LoadImageFromFile(path);
             Palette palette = null;
             try
             {
