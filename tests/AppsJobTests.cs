@@ -7,7 +7,7 @@ using Xunit;
 namespace Tests
 {
     /// <summary>
-    /// The jobs of 001_Apps, each run as a person would: the built program on a device folder.
+    /// The jobs of Apps, each run as a person would: the built program on a device folder.
     /// </summary>
     public class AppsJobTests
     {

@@ -50,9 +50,9 @@ namespace Tests
 
         public static string Root { get; } = new DirectoryInfo(AppContext.BaseDirectory).Parent.Parent.Parent.Parent.FullName;
 
-        public static string Apps { get; } = Program("001_Apps", "Apps");
+        public static string Apps { get; } = Program("Apps", "Apps");
 
-        public static string Tray { get; } = Program("002_TrayApplication", "TrayApplication");
+        public static string Tray { get; } = Program("TrayApplication", "TrayApplication");
 
         /// <summary>
         /// A 1920 x 1080 device: six displayable apps with an icon (Ebony's of one colour, Fern's

@@ -6,7 +6,7 @@ using Xunit;
 namespace Tests
 {
     /// <summary>
-    /// The jobs of 002_TrayApplication, each run as a person would: the built program on a device
+    /// The jobs of TrayApplication, each run as a person would: the built program on a device
     /// folder.
     /// </summary>
     public class TrayJobTests
