@@ -27,14 +27,14 @@ namespace Apps
         {
             // The query starts before the theme and view are built, and is only waited on in
             // UpdateViewModel.
-            var filter = CreateAppList();
+            var appListTask = CreateAppList();
             // The theme is applied before AppView exists, so the view is built with the current
             // theme's styles.
             UpdateTheme(ThemeManager.PlatformThemeId);
             appViewModel = new ViewModels.AppViewModel();
             appView = new Views.AppView(appViewModel);
             window.Add(appView);
-            UpdateViewModel(filter);
+            UpdateViewModel(appListTask);
             PackageManager.InstallProgressChanged += OnInstallProgressChanged;
             PackageManager.UninstallProgressChanged += OnUninstallProgressChanged;
             ThemeManager.ThemeChanged += OnThemeChanged;
@@ -90,8 +90,7 @@ namespace Apps
             // ignored.
             if (e.State == PackageEventState.Completed)
             {
-                var filter = CreateAppList();
-                UpdateViewModel(filter);
+                UpdateViewModel(CreateAppList());
             }
         }
 
