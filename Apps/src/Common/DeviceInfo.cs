@@ -81,9 +81,8 @@ namespace Apps.Common
         private static void ToggleOrientation()
         {
             var tempHeight = height;
-            var tempWidth = width;
+            height = width;
             width = tempHeight;
-            height = tempWidth;
             IsPortrait = !IsPortrait;
         }
 

@@ -64,9 +64,8 @@ namespace TrayApplication.Common
         private static void ToggleOrientation()
         {
             int tempHeight = height;
-            int tempWidth = width;
+            height = width;
             width = tempHeight;
-            height = tempWidth;
             IsPortrait = !IsPortrait;
         }
 
