@@ -4,7 +4,6 @@ using Tizen;
 using Tizen.Applications;
 using Tizen.NUI;
 using Apps.Common;
-using NuiResources = Apps.Common.Resources;
 
 namespace Apps.Models
 {
@@ -90,7 +89,7 @@ namespace Apps.Models
         {
             defaultVisual = new ImageVisual
             {
-                URL = NuiResources.GetImagePath() + "default_gradient.png"
+                URL = Resources.GetImagePath() + "default_gradient.png"
             };
         }
 
