@@ -53,19 +53,19 @@ namespace Apps.Models
         {
             Log.Debug("AppsApplication", $"Path for the color image thumbnail" + path);
             using var extractedImage = ImageLoader.LoadImageFromFile(path);
-            Palette extractedColor;
+            Palette palette;
             try
             {
                 // Only ArgumentNullException is caught. A null palette then yields an empty colour
                 // array, which leads to the default image.
-                extractedColor = await Palette.GenerateAsync(extractedImage);
+                palette = await Palette.GenerateAsync(extractedImage);
             }
             catch (ArgumentNullException ex)
             {
-                extractedColor = null;
+                palette = null;
                 Log.Error("AppsApplication", "ArgumentNullException: " + ex.Message);
             }
-            var gradientStopColors = GetGradientStopColors(extractedColor);
+            var gradientStopColors = GetGradientStopColors(palette);
             // Fewer than two colours cannot form a gradient, so the default gradient image is used
             // instead.
             if (gradientStopColors.Count() < 2)
