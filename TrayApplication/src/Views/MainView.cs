@@ -72,9 +72,7 @@ namespace TrayApplication.Views
             // Set the QuickAccessViewModel as the BindingContext of the QuickAccessView
             quickAccessView.BindingContext = quickAccessViewModel;
             quickAccessView.SetBinding(View.BackgroundColorProperty, nameof(QuickAccessViewModel.BackgroundColor));
-            // The quick access list binds to a property called ButtonsInfo on its own view model,
-            // named through ApplicationViewModel.
-            quickAccessView.SetBinding(QuickAccessView.AppListProperty, nameof(ApplicationViewModel.ButtonsInfo));
+            quickAccessView.SetBinding(QuickAccessView.AppListProperty, nameof(QuickAccessViewModel.ButtonsInfo));
 
             ThemeManager.ThemeChanged += OnThemeUpdated;
             this.removeMode = false;
