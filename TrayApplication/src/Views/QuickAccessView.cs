@@ -131,7 +131,7 @@ namespace TrayApplication.Views
                 // resolve against this item.
                 button.BindingContext = app;
                 button.Icon.SetBinding(ImageView.ResourceUrlProperty, "IconUrl");
-                button.SetBinding(Control.CommandProperty, nameof(AppItemView.AppSelectCommand));
+                button.SetBinding(Control.CommandProperty, nameof(Models.AppInfoModel.AppSelectCommand));
             }
 
             Tizen.Log.Info("Tray_Application", "Buttons Added");
