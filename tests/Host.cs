@@ -50,9 +50,9 @@ namespace Tests
 
         public static string Root { get; } = new DirectoryInfo(AppContext.BaseDirectory).Parent.Parent.Parent.Parent.FullName;
 
-        public static string Apps { get; } = Program("Apps", "Apps");
+        public static string Apps { get; } = Program("Apps");
 
-        public static string Tray { get; } = Program("TrayApplication", "TrayApplication");
+        public static string Tray { get; } = Program("TrayApplication");
 
         /// <summary>
         /// A 1920 x 1080 device: six displayable apps with an icon (Ebony's of one colour, Fern's
@@ -167,7 +167,7 @@ namespace Tests
         /// </summary>
         public static string After(string output, string marker) => output.Substring(Math.Max(0, output.LastIndexOf(marker, StringComparison.Ordinal)));
 
-        private static string Program(string folder, string name) =>
-            Path.Combine(Root, folder, "bin", new DirectoryInfo(AppContext.BaseDirectory).Parent.Name, "net10.0", name + ".dll");
+        private static string Program(string name) =>
+            Path.Combine(Root, name, "bin", new DirectoryInfo(AppContext.BaseDirectory).Parent.Name, "net10.0", name + ".dll");
     }
 }
